@@ -1,0 +1,13 @@
+/*
+ * MonoBehaviour whose Start method contains no statements.
+ */
+using UnityEngine;
+
+public class test : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+}
