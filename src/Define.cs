@@ -202,6 +202,18 @@ public class Define
         Navy,       // 紺色.
         Max         // MAX.
     }
+    /**
+     * ギミックチュートリアル種類 (GIMMICK_TUTORIAL_STAGE_NO, GIMMICK_TUTORIAL_DESC の添字).
+     */
+    public enum GimmickTutorial
+    {
+        Arrow = 0,  // 矢印.
+        Bridge,     // 橋.
+        Elevator,   // エレベーター.
+        Conveyor,   // ベルトコンベアー.
+        Switch,     // スイッチ.
+        LightBlock, // ライトブロック.
+    }
     ///////////////////////////////////////////////////////////////////
     // 非定数定義.
     ///////////////////////////////////////////////////////////////////

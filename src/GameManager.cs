@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
 using System;
-using DG.Tweening;
-using BW.Sound;
 using System.Linq;
 using UnityEngine.UI;
 
@@ -1182,12 +1180,12 @@ public class GameManager : Singleton<GameManager>
         {
             IgaworksInitManager.LogEventClearStage(Singleton<SaveManager>.Instance.Config.RecordSelectStageIndex);
             NextStageNo = StageNo + 1;
-            Singleton<SaveManager>.Instance.Config.RecordSelectStageIndex = NextStageNo;
-            Singleton<SaveManager>.Instance.Save();
             if (NextStageNo > Define.MAX_STAGE)
             {
                 NextStageNo = 1;
             }
+            Singleton<SaveManager>.Instance.Config.RecordSelectStageIndex = NextStageNo;
+            Singleton<SaveManager>.Instance.Save();
 
             SceneManager.LoadScene("Game");
         });
@@ -1203,6 +1201,8 @@ public class GameManager : Singleton<GameManager>
             {
                 NextStageNo = Define.MAX_STAGE;
             }
+            Singleton<SaveManager>.Instance.Config.RecordSelectStageIndex = NextStageNo;
+            Singleton<SaveManager>.Instance.Save();
 
             SceneManager.LoadScene("Game");
         });
@@ -1213,6 +1213,8 @@ public class GameManager : Singleton<GameManager>
         Singleton<FadeManager>.Instance.BlackOut(0.5f, () =>
         {
             NextStageNo = StageNo;
+            Singleton<SaveManager>.Instance.Config.RecordSelectStageIndex = NextStageNo;
+            Singleton<SaveManager>.Instance.Save();
 
             SceneManager.LoadScene("Game");
         });

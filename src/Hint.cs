@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using TutorialCommand;
+using static TutorialCommand;
 
 
 public class Hint : MonoBehaviour

@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
-using TutorialCommand;
+using static TutorialCommand;
 
 public class PartsPanel : MonoBehaviour {
         public Define.Parts Parts;
@@ -157,7 +157,7 @@ public class PartsPanel : MonoBehaviour {
                 if (Singleton<TutorialManager>.Instance.IsTutorial && Singleton<TutorialManager>.Instance.CurrentCmd == Cmd.TapPanel)
                 {
 			int spot = (int)Singleton<TutorialManager> .Instance.CurrentParam;
-			if (Parts == Define.Parts.OneBlock && spot == 0) {
+			if (Parts == Define.Parts.HalfSlope && spot == 0) {
 				return true;
 			} else if (Parts == Define.Parts.HalfBlock && spot == 1) {
 				return true;

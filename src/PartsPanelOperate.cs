@@ -519,7 +519,7 @@ public class PartsPanelOperate : MonoBehaviour
 			{
 				_SelectObject.DeleteBridge(_SelectObject.SetData.x, _SelectObject.SetData.y, _SelectObject.SetData.h + 1);
 			}
-			else if (_SelectObject.SetData.Parts == Define.Parts.Square)
+			else if (_SelectObject.SetData.Parts == Define.Parts.Block)
 			{
 				_SelectObject.DeleteBridge(_SelectObject.SetData.x, _SelectObject.SetData.y, _SelectObject.SetData.h);
 			}

@@ -1,0 +1,5 @@
+/// <summary>スイッチの配置チェック</summary>
+public class CheckPartsSwitch : CheckPartsBase
+{
+    protected override Define.Parts Kind => Define.Parts.Switch;
+}

@@ -1,0 +1,9 @@
+/* Stands in for Unity's Screen: a 1080x1920 portrait screen. */
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width => 1080;
+        public static int height => 1920;
+    }
+}
