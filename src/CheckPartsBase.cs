@@ -101,7 +101,8 @@ public abstract class CheckPartsBase : MonoBehaviour
             return false;
         if (top >= Define.STAGE_H || gm.Floor[x, y] == Define.Floor.Goal || gm.GetPartsFromSetObject(x, y, 0) == Define.Parts.Goal)
             return false;
-        if ((h == 0 && gm.Floor[x, y] == Define.Floor.None) || gm.IsSetObject(x, y, h) || gm.IsSetObject(x, y, top))
+        // 橋は支えがあれば穴の上にも渡せる
+        if ((h == 0 && gm.Floor[x, y] == Define.Floor.None && Kind != Define.Parts.Bridge) || gm.IsSetObject(x, y, h) || gm.IsSetObject(x, y, top))
             return false;
         return (CheckEnableSet == null || CheckEnableSet(x, y, h)) && IsBase(x, y, h);
     }
