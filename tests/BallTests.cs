@@ -9,7 +9,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using D = Define.Direction;
@@ -20,24 +19,14 @@ public class BallTests
     record struct P(int X, int Y, int H, D Dir, Vector3 Pos, float Speed, Ball Ball);
 
     /// <summary>Boots into stage n (its entry overwritten from JSON, ' for ") with the tutorials seen.</summary>
-    static GameManager Play(int n, string stage = null, Action<SaveManager> save = null)
+    static GameManager Play(int n, string stage = null, Action<SaveManager> save = null) => GameRun.PlayStage(n, s =>
     {
-        GameRun.Start();
         if (stage != null)
         {
             JsonUtility.FromJsonOverwrite(stage.Replace('\'', '"'), Resources.Load<StageAsset>("stage").Stage[n]);
         }
-        GameRun.Record(n, s =>
-        {
-            s.Config.IsTutorial1 = s.Config.IsTutorial2 = true;
-            for (int i = 0; i < s.Config.IsGimmickTutorial.Length; i++) s.Config.IsGimmickTutorial[i] = true;
-            save?.Invoke(s);
-        });
-        SceneManager.LoadScene("Game");
-        Host.Wait(3f);
-        Assert.Equal(n, GameManager.Instance.StageNo);
-        return GameManager.Instance;
-    }
+        save?.Invoke(s);
+    });
 
     /// <summary>Places parts (x, y, h, part, dir; five numbers each) as the stage's answer.</summary>
     static void Place(params int[] p)

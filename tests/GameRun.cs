@@ -43,13 +43,32 @@ static class GameRun
         }
     }
 
-    /// <summary>Saves the config and stages after a change, then restarts the game on that data.</summary>
+    /// <summary>Records stage n as the selection, makes the change and saves.</summary>
     public static void Record(int stage, Action<SaveManager> change = null)
     {
         var save = SaveManager.Instance;
         save.Config.RecordSelectStageIndex = stage;
         change?.Invoke(save);
         save.Save();
+    }
+
+    /// <summary>Starts the game and plays stage n with the tutorials seen; change runs before the save.</summary>
+    public static GameManager PlayStage(int stage, Action<SaveManager> change = null)
+    {
+        Start();
+        Record(stage, save =>
+        {
+            save.Config.IsTutorial1 = save.Config.IsTutorial2 = true;
+            for (int i = 0; i < save.Config.IsGimmickTutorial.Length; i++)
+            {
+                save.Config.IsGimmickTutorial[i] = true;
+            }
+            change?.Invoke(save);
+        });
+        UnityEngine.SceneManagement.SceneManager.LoadScene("Game");
+        Host.Wait(3f);
+        Xunit.Assert.Equal(stage, GameManager.Instance.StageNo);
+        return GameManager.Instance;
     }
 
     /// <summary>Taps the screen point of a world position, as a person taps what the screen shows.</summary>

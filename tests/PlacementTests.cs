@@ -5,7 +5,6 @@
  */
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -14,21 +13,7 @@ public class PlacementTests
     const Define.Parts HalfSlope = Define.Parts.HalfSlope, HalfBlock = Define.Parts.HalfBlock, Block = Define.Parts.Block,
         Elevator = Define.Parts.Elevator, Dash = Define.Parts.Dash, Bridge = Define.Parts.Bridge;
 
-    // Boots into a designed stage with the tutorials seen.
-    static GameManager Boot(int stage)
-    {
-        GameRun.Start();
-        GameRun.Record(stage, save =>
-        {
-            save.Config.IsTutorial1 = save.Config.IsTutorial2 = true;
-            for (int i = 0; i < save.Config.IsGimmickTutorial.Length; i++)
-                save.Config.IsGimmickTutorial[i] = true;
-        });
-        SceneManager.LoadScene("Game");
-        Host.Wait(3f);
-        Assert.Equal(stage, GameManager.Instance.StageNo);
-        return GameManager.Instance;
-    }
+    static GameManager Boot(int stage) => GameRun.PlayStage(stage);
 
     // The candidate markers now shown, as "x_y_h".
     static string[] Cells()

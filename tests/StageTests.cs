@@ -4,7 +4,6 @@
  * button starts the ball.
  */
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class StageTests
@@ -20,21 +19,7 @@ public class StageTests
     [InlineData(66)]
     public void AnswerClearsStage(int stage)
     {
-        GameRun.Start();
-        GameRun.Record(stage, save =>
-        {
-            save.Config.IsTutorial1 = true;
-            save.Config.IsTutorial2 = true;
-            for (int i = 0; i < save.Config.IsGimmickTutorial.Length; i++)
-            {
-                save.Config.IsGimmickTutorial[i] = true;
-            }
-            save.Stage[stage].IsReleased = true;
-        });
-        SceneManager.LoadScene("Game");
-        Host.Wait(3f);
-        var game = GameManager.Instance;
-        Assert.Equal(stage, game.StageNo);
+        var game = GameRun.PlayStage(stage, save => save.Stage[stage].IsReleased = true);
         Assert.False(GameRun.Output.Contains("[error]"), GameRun.Output);
 
         game.ClearData.Load();
