@@ -32,7 +32,7 @@ namespace UnityEngine
             Resources.Reset();
             SceneManager.Reset();
             Time.frames = 0;
-            Input.held = Input.down = Input.up = false;
+            Input.down = Input.up = false;
             Input.mousePosition = Vector3.zero;
             Debug.unityLogger.logEnabled = true;
         }
@@ -97,13 +97,13 @@ namespace UnityEngine
         /// <summary>Button 0 down at a for a frame, held over the steps, up at b on the next frame.</summary>
         static void Swipe(Vector2 a, Vector2 b, int steps)
         {
-            Engine.Frame(() => { Input.mousePosition = a; Input.held = Input.down = true; });
+            Engine.Frame(() => { Input.mousePosition = a; Input.down = true; });
             for (int i = 1; i < steps; i++)
             {
                 Vector3 p = a + (b - a) * ((float)i / steps);
                 Engine.Frame(() => Input.mousePosition = p);
             }
-            Engine.Frame(() => { Input.mousePosition = b; Input.held = false; Input.up = true; });
+            Engine.Frame(() => { Input.mousePosition = b; Input.up = true; });
         }
 
         /// <summary>Begin-drag at a, drag events moving to b over the steps, end-drag; the mouse position follows.</summary>

@@ -3,11 +3,10 @@ namespace UnityEngine
 {
     public static class Input
     {
-        internal static bool held, down, up;
+        internal static bool down, up;
 
         public static Vector3 mousePosition { get; internal set; }
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
-        public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
     }
 }
