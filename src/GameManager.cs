@@ -557,6 +557,7 @@ public class GameManager : Singleton<GameManager>
                 var switchBlock = _GoalComp.GetComponent<PartsSwitchBlock>();
                 if (switchBlock)
                 {
+                    RemoveObject(goal.GetComponent<PartsSwitchBlock>().SetData);
                     switchBlock.Set(data.Goal.x, data.Goal.y, data.Goal.h);
                     switchBlock.SetData.IsStageObject = true;
                     AddObject(switchBlock.SetData);

@@ -306,6 +306,24 @@ public class BallTests
         Assert.Equal(-2, block.SetData.h);
     }
 
+    [Fact] // issue 13
+    public void SwitchGoalStillLowersAfterAFailedRun()
+    {
+        var game = Play(56);
+        Place(5, 3, 0, 2, 1);   // the slope alone: the raised stage block turns the ball back and it breaks
+        var first = Ball;
+        GameRun.Input("click HUD/footer/start");
+        Until(() => Ball != first);
+        // the answer's switch added by hand, then the ball lowers the goal and clears
+        GameRun.Input("wait 1\nclick HUD/parts/Switch");
+        GameRun.Tap(new Vector3(4.5f, 0f, 3.5f));
+        GameRun.Input("wait 0.1\nclick HUD/operate/decide\nwait 0.1\nclick HUD/footer/start");
+        Until(() => game.ClearObject.gameObject.activeSelf);
+        Assert.True(game.ClearObject.gameObject.activeSelf);
+        Assert.Equal(Parts.Switch, game.GetPartsFromSetObject(4, 3, 0));
+        Assert.DoesNotContain("[error]", GameRun.Output);
+    }
+
     [Fact]
     public void BridgeGoesWithoutFootingAndStaysWhenHeld()
     {
