@@ -452,6 +452,8 @@ public class Ball : MonoBehaviour
                         if(ins.IsWall(this))
                         {
                             Dir = Define.ReverseDirection(Dir);
+                            if (_MovingBehavior == (System.Action<Ball>)MoveStart)
+                                _MovingBehavior = MoveStraight;
                             ret = true;
                         }
                     }

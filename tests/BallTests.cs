@@ -306,6 +306,17 @@ public class BallTests
         Assert.Equal(-2, block.SetData.h);
     }
 
+    [Fact] // issue 14
+    public void BallTurnedBackAtItsStartStopsAndBreaks()
+    {
+        Play(36);
+        Place(5, 2, 0, 3, 0);   // a block right in front of the start
+        var first = Ball;
+        GameRun.Input("click HUD/footer/start\nwait 8");
+        Assert.NotSame(first, Ball);
+        Assert.Equal(1, Count("[analytics] RetryStage 36"));
+    }
+
     [Fact] // issue 13
     public void SwitchGoalStillLowersAfterAFailedRun()
     {
