@@ -39,8 +39,9 @@ public class Plugins {
 	 * LINEにシェア
 	 */
 	public static void ShareLine( string comment , string path ) {
-
-        // プラットフォームごとの対応に任せます
+        using ( var plugin = new AndroidJavaClass( "jp.app.ana.Plugin" ) ) {
+            plugin.CallStatic( "ShareLine", comment, path );
+        }
 	}
 
 
@@ -50,8 +51,9 @@ public class Plugins {
 	 * Instagramにシェア
 	 */
 	public static void ShareInstagram( string comment , string path ) {
-
-        // プラットフォームごとの対応に任せます
+        using ( var plugin = new AndroidJavaClass( "jp.app.ana.Plugin" ) ) {
+            plugin.CallStatic( "ShareInstagram", comment, path );
+        }
 	}
 
 

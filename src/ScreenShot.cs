@@ -223,7 +223,8 @@ public class ScreenShot : MonoBehaviour
 
 	public void OnLine()
 	{
-		_Share.ImagePath = _Path;
+		_Share.ImagePath = _Path + "_" + _TwitterIndex++;
+		File.Copy(_Path, _Share.ImagePath, true);
 		_Share.Line();
 	}
 
@@ -235,7 +236,8 @@ public class ScreenShot : MonoBehaviour
 
 	public void OnInstagram()
 	{
-		_Share.ImagePath = _Path;
+		_Share.ImagePath = _Path + "_" + _TwitterIndex++;
+		File.Copy(_Path, _Share.ImagePath, true);
 		_Share.Instagram();
 	}
 }

@@ -49,7 +49,7 @@ namespace UnityEngine
                     Host.Print("[picture] " + to);
                     return default(T);
             }
-            Host.Print(("[android] " + method + " " + string.Join(" ", args)).TrimEnd());
+            Host.Print(("[android] " + method + " " + string.Join(" ", args).Replace("\n", "\\n")).TrimEnd());
             return default(T);
         }
 

@@ -216,9 +216,9 @@ public class TutorialTests
         AssertPng(data + "/Pictures/ss.png_copy");
         Assert.False(File.Exists(ss + "_copy"));
 
-        // LINE shares the picture itself
+        // LINE gets a copy
         GameRun.Input("click HUD/ScreenShot/open\nclick HUD/ScreenShot/menu/share_menu/line\nwait 0.2");
-        Assert.Equal(ss, share.ImagePath);
+        Assert.StartsWith(ss + "_", share.ImagePath);
         Assert.False(Active("HUD/ScreenShot/menu"));
 
         // closing deletes the pictures
@@ -231,9 +231,25 @@ public class TutorialTests
         GameRun.Input("click HUD/header/next\nwait 3\nclick HUD/footer/screenshot\nwait 1");
         share = Game.ClearObject.SS.GetComponent<ShareMenu>();
         GameRun.Input("click HUD/ScreenShot/open\nclick HUD/ScreenShot/menu/share_menu/instagram\nwait 0.2");
-        Assert.Equal(ss, share.ImagePath);
+        Assert.StartsWith(ss + "_", share.ImagePath);
         AssertPng(ss);
         Assert.False(Active("HUD/ScreenShot/menu"));
+        Assert.DoesNotContain("[error]", GameRun.Output);
+    }
+
+    [Fact] // issue 15
+    public void LineAndInstagramShareACopyAndTheSaveStillWorks()
+    {
+        Open(2);
+        string data = Application.persistentDataPath;
+        // the picture that the latest plugin call of the method hands on
+        Func<string, string> shared = method => GameRun.Output.Split('\n').Last(l => l.StartsWith("[android] " + method + " ")).Split(' ').Last();
+        GameRun.Input("click HUD/footer/screenshot\nwait 1\nclick HUD/ScreenShot/menu/share_menu/line\nwait 0.2");
+        AssertPng(shared("ShareLine"));
+        GameRun.Input("click HUD/ScreenShot/open\nclick HUD/ScreenShot/menu/share_menu/instagram\nwait 0.2");
+        AssertPng(shared("ShareInstagram"));
+        GameRun.Input("click HUD/ScreenShot/open\nclick HUD/ScreenShot/save\nwait 0.2");
+        AssertPng(data + "/Pictures/ss.png_copy");
         Assert.DoesNotContain("[error]", GameRun.Output);
     }
 
