@@ -128,6 +128,7 @@ namespace UnityEngine
             Each("Update");
             Resume(false);
             Each("LateUpdate");
+            GUI.texts.Clear();
             Each("OnGUI");
             Resume(true);
             while (doomed.Count > 0) { var o = doomed[0]; doomed.RemoveAt(0); DestroyNow(o); }

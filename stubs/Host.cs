@@ -151,7 +151,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Prints the active texts, the interactable buttons and the colliders with the point to tap.</summary>
+        /// <summary>Prints the active texts, the interactable buttons, the colliders with the point to tap and the GUI's texts.</summary>
         static void PrintScreen()
         {
             var cam = Camera.main;
@@ -172,6 +172,7 @@ namespace UnityEngine
                     }
                 }
             }
+            foreach (var s in GUI.texts) Print("gui \"" + s.Replace("\n", "\\n") + "\"");
         }
     }
 }

@@ -222,14 +222,13 @@ public class FlowTests
         }
     }
 
-    // Job 19: the FPS counter counts the frames of each half second.
+    // Job 19: the FPS counter counts the frames of each half second and shows them on the screen.
     [Fact]
     public void FpsCounts()
     {
         GameRun.Start();
-        Host.Wait(1f);
-        var fps = UnityEngine.Object.FindObjectOfType(typeof(Fps));
-        Assert.Equal("fps:30.00", typeof(Fps).GetField("_View", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(fps));
+        GameRun.Input("wait 1\nscreen");
+        Assert.Contains("gui \"fps:30.00\"", GameRun.Output);
     }
 
     // Job 21: the main object survives the loads and a second one destroys itself; the logo turns.
