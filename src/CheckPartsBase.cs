@@ -139,8 +139,8 @@ public abstract class CheckPartsBase : MonoBehaviour
         }
         else
         {
-            // 決定もキャンセル（下向き）も置いたまま
-            op.OnRun(Kind, mesh => parts.Put(), () => parts.Put(), obj, PartsPanelOperate.Mode.Set);
+            // 決定もキャンセル（下向き）も置いたまま、キャンセルも履歴に残す
+            op.OnRun(Kind, mesh => parts.Put(), () => { parts.Put(); Singleton<HistoryManager>.Instance.Push(); }, obj, PartsPanelOperate.Mode.Set);
         }
         Show();
     }

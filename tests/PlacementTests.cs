@@ -212,6 +212,21 @@ public class PlacementTests
         Assert.Equal(0, Count(Dash));
     }
 
+    [Fact] // issue 17: a cancelled new part is a step of its own
+    public void UndoAfterACancelledPartTakesBackOnlyTheNextOne()
+    {
+        Boot(2);
+        Pick(HalfSlope);
+        TapCell(3, 3, 0);
+        GameRun.Input("click HUD/operate/cancel\nwait 0.1");
+        Pick(HalfBlock);
+        TapCell(4, 4, 0);
+        GameRun.Input("click HUD/operate/decide\nclick HUD/footer/undo\nwait 0.1");
+        Assert.Equal(HalfSlope, At(3, 3, 0));
+        Assert.Equal(Define.Parts.None, At(4, 4, 0));
+        Assert.Equal((1, 1), (Count(HalfSlope), Count(HalfBlock)));
+    }
+
     [Fact] // issue 9: HistoryManager
     public void HistorySteps()
     {
