@@ -1,6 +1,8 @@
 /*
  * シーン Game のレイアウト.
- * The managers (GameManager with its data and panels, HistoryManager, PartsPrefabManager); the stage:
+ * FadeManager on its own object (the first copy stays for Title and StageSelect, later ones destroy
+ * themselves); the managers (GameManager with its data and panels, HistoryManager,
+ * PartsPrefabManager); the stage:
  * 6x6 floor tiles with colliders, the left wall standing along z = 6 and the right wall along x = 6
  * (turned 90 degrees, so its local x runs along -z), each built of wallXY blocks one unit (two
  * levels) high, so that GameManager.CreateStage's ball starts in the wall at the board's edge; the
@@ -15,6 +17,8 @@ public static class GameLayout
 {
     public static void Build()
     {
+        new GameObject("FadeManager", typeof(FadeManager));
+
         // マネージャー（GameManager の Awake が TutorialManager の Awake より先）
         var managers = new GameObject("GameManager", typeof(GameManager), typeof(HistoryManager), typeof(PartsPrefabManager));
         var game = managers.GetComponent<GameManager>();

@@ -1,6 +1,6 @@
 /*
  * シーン Init のレイアウト.
- * The persistent main object (Main, SaveManager, FadeManager, SoundManager with its BGM and SE
+ * The persistent main object (Main, SaveManager, SoundManager with its BGM and SE
  * AudioSources and placeholder clips) and the InitManager with its splash (LoadSceneAsyncWithSplash
  * and its CanvasGroup) and LocalNotificationActivity.
  */
@@ -13,7 +13,7 @@ public static class InitLayout
     public static void Build()
     {
         // 常駐オブジェクト
-        var main = new GameObject("Main", typeof(Main), typeof(SaveManager), typeof(FadeManager));
+        var main = new GameObject("Main", typeof(Main), typeof(SaveManager));
         var sound = main.AddComponent<SoundManager>();
         sound.BgmSource = Obj("bgm", main.transform, typeof(AudioSource)).GetComponent<AudioSource>();
         sound.SeSource = Obj("se", main.transform, typeof(AudioSource)).GetComponent<AudioSource>();

@@ -1,7 +1,7 @@
 /*
  * プレハブのレイアウト.
  * One builder per Resources path the scripts load as a GameObject (Define.PATH_PREFAB_*, EFT_*,
- * PREFAB_TUTORIAL_NAVI, the stage panels), and the small helpers the scene layouts share.
+ * PREFAB_TUTORIAL_NAVI, the stage panel), and the small helpers the scene layouts share.
  * A part stands at its cell's corner (x, h * 0.5, y) with its script on the root and a "mesh"
  * child (MeshRenderer, and a BoxCollider on the placeable ones) filling the cell, one level 0.5 high.
  */
@@ -41,12 +41,9 @@ public static class PrefabLayout
         { Define.PATH_PREFAB_PARTS_SWITCH, Switch },
         { Define.EFT_BALL_FAILED, () => Obj("eff_dead", null) },
         { Define.EFT_GOAL, () => Obj("eff_goal", null) },
-        { Define.EFT_GOAL_LOOP, () => Obj("eff_goal_loop", null) },
         { Define.PATH_PREFAB_TUTORIAL_FLOOR, () => Obj("tutorial_floor", null, typeof(MeshRenderer)) },
-        { Define.PATH_PREFAB_TUTORIAL_BLOCK, () => Obj("tutorial_block", null, typeof(MeshRenderer)) },
         { Define.PREFAB_TUTORIAL_NAVI, () => UI("navi", null) },
         { Define.PATH_PREFAB_PANEL_STAGE, PanelStage },
-        { Define.PATH_PREFAB_PANEL_STAGE_BONUS, () => { var go = UI("panel_stage_bonus", null); Btn("bonus", go.transform, null); return go; } },
     };
 
     //===========================================================

@@ -20,7 +20,10 @@ namespace UnityEngine
         }
         public static string streamingAssetsPath => Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static int targetFrameRate { get; set; } = -1;
-        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
+        /// <summary>The machine's language from LANG: en… English, ja… Japanese, anything else Unknown.</summary>
+        public static SystemLanguage systemLanguage { get; set; } = Language(Environment.GetEnvironmentVariable("LANG") ?? "");
+        static SystemLanguage Language(string lang) =>
+            lang.StartsWith("en") ? SystemLanguage.English : lang.StartsWith("ja") ? SystemLanguage.Japanese : SystemLanguage.Unknown;
     }
 
     public enum SystemLanguage { Chinese, English, French, German, Japanese, Korean, Spanish, ChineseSimplified, ChineseTraditional, Unknown }
