@@ -270,7 +270,7 @@ public class Ball : MonoBehaviour
                     // that is a slope, block or elevator is resolved from the part at H-2.
                     GameManager.SetData parts = GameManager.Instance.GetParts(X, Y, H);
                     //ブロックチェック
-                    if (parts != null)
+                    if (parts != null && parts.Object != null)
                     {
                         PartsBase ins = parts.Object.GetComponent<PartsBase>();
                         _MovingBehavior = ins.MoveBall;
@@ -428,7 +428,7 @@ public class Ball : MonoBehaviour
                 GameManager.SetData parts = GameManager.Instance.GetParts(X, Y, NextH);
                 // An Upper elevator in the current cell cancels the look-ahead, so the neighbour
                 // is neither tested as a wall nor entered as a tunnel.
-                if (parts != null)
+                if (parts != null && parts.Object != null)
                 {
                     PartsElevator elv = parts.Object.GetComponent<PartsElevator>();
                     if (elv != null && elv.Type == PartsElevator.SetType.Upper)
@@ -442,7 +442,7 @@ public class Ball : MonoBehaviour
             if (isC)
             {
                 GameManager.SetData parts = GameManager.Instance.GetParts(_X, _Y, _H);
-                if (parts != null)
+                if (parts != null && parts.Object != null)
                 {
                     PartsBase ins = parts.Object.GetComponent<PartsBase>();
                     if (ins != null)

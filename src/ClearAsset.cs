@@ -108,7 +108,7 @@ public class ClearAsset : ScriptableObject
         // 配列にない場合は保存してない
         if (GameManager.Instance.StageNo >= Clear.Count ) { return; }
         SetDataArray Array = Clear[GameManager.Instance.StageNo];
-        if( Array == null ) { return; }
+        if( Array == null || Array.data == null ) { return; }
         // 配置モード以外は離す
         GameManager.Instance.Reset();
         foreach ( SetData Data in Array.data )

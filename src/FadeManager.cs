@@ -109,7 +109,8 @@ public class FadeManager : Singleton<FadeManager>
         if (FadeSec >= FadeSecMax)
         {
             // This block runs on every frame once the time is up, not just once. Clearing
-            // OnFinished after calling it keeps the callback from repeating.
+            // OnFinished before calling it keeps the callback from repeating, and keeps a fade
+            // that the callback starts with its own callback.
             IsFading = false;
 
             // フェードイン時のみ遷移可.
@@ -124,8 +125,9 @@ public class FadeManager : Singleton<FadeManager>
             if (OnFinished != null)
             {
                 // コールバックを実行し.
-                OnFinished();
+                System.Action func = OnFinished;
                 OnFinished = null;
+                func();
             }
         }
     }

@@ -55,6 +55,10 @@ public class Flick : MonoBehaviour
     /// タッチ座標.
     /// </summary>
     private Vector3 _Pos;
+    /// <summary>
+    /// タッチ時刻.
+    /// </summary>
+    private float _Time;
 	void Start () 
 	{
 	    
@@ -82,6 +86,7 @@ public class Flick : MonoBehaviour
         }
         // タッチ状態にする
         _Pos     = Input.mousePosition;
+        _Time    = Time.time;
         _IsTouch = true;
     }
     /// <summary>
@@ -92,6 +97,7 @@ public class Flick : MonoBehaviour
         // 範囲外ならスルー
         if (!IsTouchRange())
         { 
+            _IsTouch = false;
             return;
         }
         // タッチしてなかったらスルー
@@ -106,7 +112,7 @@ public class Flick : MonoBehaviour
         // 角度を求める
         int deg = getDeg(_Pos, pos);
         // フリック判定
-        if ( IsFlick( Time.deltaTime , distance ) )
+        if ( IsFlick( Time.time - _Time , distance ) )
         {
             // 方向毎ループ
             foreach (FlickCallBackRule rule in rules )

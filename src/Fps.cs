@@ -46,7 +46,7 @@ public class Fps : MonoBehaviour
         // half second.
         if (_View != null)
         {
-            GUI.TextArea(new Rect(295, 0, 70, 25), _View);
+            GUI.TextArea(new Rect(265, 0, 70, 25), _View);
         }
 
         // GUI行列を元に戻す

@@ -105,10 +105,12 @@ public class Hint : MonoBehaviour
                 float footer = (this.Footer.rect.height * Screen.height) / Define.BASE_SCREEN_HEIGHT;
                 int height = (int)(Screen.height - (stage + footer));
                 this.AnswerTex = new Texture2D(Screen.width, height, TextureFormat.RGB24, false);
-                this.AnswerTex.ReadPixels(new Rect(0f, footer + stage, Screen.width, height), 0, 0);
+                this.AnswerTex.ReadPixels(new Rect(0f, footer, Screen.width, height), 0, 0);
                 this.AnswerTex.Apply();
 
                 mainCamera.targetTexture = null;
+                RenderTexture.active = null;
+                _RenderTex.Release();
                 Hud.enabled = true;
         }
 

@@ -62,7 +62,7 @@ public class PartsDeleteControler : MonoBehaviour
 		Transform parts = object3D.transform.parent;
 
 		// 削除ボタンが押された
-		if (parts.parent == this.transform.parent || (parts.parent != null && parts.parent.parent == this.transform.parent)) // for elevator
+		if (parts != null && (parts.parent == this.transform.parent || (parts.parent != null && parts.parent.parent == this.transform.parent))) // for elevator
 		{
 			// 消せるもの
 
@@ -73,7 +73,7 @@ public class PartsDeleteControler : MonoBehaviour
 				PreMeshComp = mesh;
 
 				// マテリアルを変更
-				MaterialController controler = mesh.GetComponent<MaterialController> ();
+				MaterialController controler = mesh != null ? mesh.GetComponent<MaterialController> () : null;
 				if (controler != null)
 				{
 					controler.ChangeMaterial (true);

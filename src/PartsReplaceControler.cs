@@ -48,7 +48,7 @@ public class PartsReplaceControler : MonoBehaviour
         {
             var obj = hit.collider.gameObject;
             var parent = obj.transform.parent;
-            if (parent.parent == transform.parent || (parent.parent != null && parent.parent.parent == transform.parent))
+            if (parent != null && (parent.parent == transform.parent || (parent.parent != null && parent.parent.parent == transform.parent)))
             {
                 PartsBase parts = parent.gameObject.GetComponent<PartsBase>();
                 if (parts == null)

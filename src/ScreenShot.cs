@@ -141,7 +141,7 @@ public class ScreenShot : MonoBehaviour
 
 			// ヘッダーの下から切り取る
 			Texture2D texture = new Texture2D(Screen.width, y, TextureFormat.RGB24, false);
-			texture.ReadPixels(new Rect(0, headerHeight, Screen.width, y), 0, 0);
+			texture.ReadPixels(new Rect(0, 0, Screen.width, y), 0, 0);
 			texture.Apply();
 			File.WriteAllBytes(_Path, texture.EncodeToPNG());
 
@@ -171,6 +171,7 @@ public class ScreenShot : MonoBehaviour
 				float scale = Screen.height / Define.BASE_SCREEN_HEIGHT;
 				s.x = 742f * scale;
 				s.y = 1200f * scale;
+				r.sizeDelta = s;
 			}
 		}
 		catch (Exception)

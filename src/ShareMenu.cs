@@ -167,6 +167,7 @@ public class ShareMenu : MonoBehaviour
 		ImagePath = Application.persistentDataPath + "/share.png";
 
 		File.WriteAllBytes( ImagePath, www.bytes );
+		www.Dispose();
 
 		while (!File.Exists(ImagePath))
 		{

@@ -229,7 +229,7 @@ public class TutorialCommand {
         tutorial2.Add(new Data() { Command = Cmd.ActClosePanel });
         tutorial2.Add(new Data() { Command = Cmd.TapPanel, Param = 0 });
         tutorial2.Add(new Data() { Command = Cmd.OnViewFloor, Param = new int[] { 1, 4, 0 } });
-        tutorial2.Add(new Data() { Command = Cmd.TapNaviOn, Param = new float[] { -250, 1670 } });
+        tutorial2.Add(new Data() { Command = Cmd.TapNaviOn, Param = new float[] { -250, 167 } });
         tutorial2.Add(new Data() { Command = Cmd.PutParts, Param = new int[] { 1, 4, 0 } });
 
         tutorial2.Add(new Data() { Command = Cmd.OffViewFloor });

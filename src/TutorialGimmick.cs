@@ -41,9 +41,9 @@ public class TutorialGimmick : MonoBehaviour {
     private readonly float _Interval = 0.3f;
 
     /// <summary>
-    /// スタートイベント
+    /// 有効化イベント（開くたびに種類を読み直す）
     /// </summary>
-    void Start() {
+    void OnEnable() {
         string[] paths = null;
         switch (_Type) {
         case 0:

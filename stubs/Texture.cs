@@ -87,6 +87,7 @@ namespace UnityEngine
         public static RenderTexture active;
         public bool enableRandomWrite;
         public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
+        public void Release() { }
     }
 
     public class Sprite : Object

@@ -3,7 +3,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW
+    public class WWW : System.IDisposable
     {
         public byte[] bytes { get; }
 
@@ -12,5 +12,7 @@ namespace UnityEngine
             string path = url.StartsWith("file://") ? url.Substring(7) : url;
             bytes = File.Exists(path) ? File.ReadAllBytes(path) : new byte[0];
         }
+
+        public void Dispose() { }
     }
 }

@@ -325,6 +325,11 @@ public class FlowTests
         Host.Frame();
         Assert.Equal(2, outs);
         Assert.Equal(1f, GUI.color.a);
+
+        // A callback that starts the next fade keeps that fade's callback.
+        fade.BlackOut(0f, () => fade.BlackIn(0.5f, () => ins++));
+        Host.Wait(1f);
+        Assert.Equal(2, ins);
     }
 
     // Define: opposite directions (Max falls back to Down) and stage names of worlds and bonus stages.

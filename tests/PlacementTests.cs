@@ -276,6 +276,8 @@ public class PlacementTests
         Swipe("100 300 80 280", Define.Direction.Right);   // too short (28 px)
         Swipe("100 900 40 960", Define.Direction.Right);   // above the panel
         Swipe("100 300 100 380", Define.Direction.Right);  // straight up: on the window's edge
+        GameObject.Find("HUD/operate").GetComponentInChildren<Flick>().FlickTime = 0.1f;
+        Swipe("100 300 40 240", Define.Direction.Right);   // held longer than the flick time
     }
 
     [Fact] // job 15, CameraControll's limits

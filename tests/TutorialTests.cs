@@ -150,6 +150,12 @@ public class TutorialTests
 
             GameRun.Input("click HUD/TutorialGimmick/close\nwait 0.2");
             Assert.False(Active("HUD/TutorialGimmick"));
+            // opened again for another gimmick: its own text and pictures
+            gimmick.OnOpen(4);
+            Host.Frame();
+            Assert.Equal(Define.GIMMICK_TUTORIAL_DESC[4], gimmick.Description.text);
+            Assert.Same(Resources.Load<Texture>(Define.TEXTURE_TUTORIAL_SWITCH[0]), gimmick.Image.texture);
+            GameRun.Input("click HUD/TutorialGimmick/close\nwait 0.2");
             // next stage and back: not shown again
             GameRun.Input("click HUD/header/next\nwait 3\nclick HUD/header/prev\nwait 3");
             Assert.Equal(3, Game.StageNo);
@@ -176,6 +182,12 @@ public class TutorialTests
         GameRun.Input("click HUD/Hint/step3/close\nwait 0.2");
         Assert.False(Active("HUD/Hint/step3"));
         Assert.False(Game.IsGUI);
+
+        // saving a later stage's answer pads the list; a padded stage has no answer to load
+        Game.StageNo = 90;
+        Game.ClearData.Save();
+        Game.StageNo = 80;
+        Assert.Null(Record.Exception(() => Game.ClearData.Load()));
     }
 
     static void AssertPng(string file)
@@ -199,6 +211,7 @@ public class TutorialTests
         Assert.Contains("[share] Twitter ", GameRun.Output);
         Assert.False(Active("HUD/Clear"));
         Assert.True(Active("HUD/ScreenShot/image"));
+        Assert.Equal(new Vector2(742f, 1200f), Game.ClearObject.SS.Image.rectTransform.sizeDelta);
         AssertPng(ss);
 
         // Twitter gets a copy
