@@ -197,32 +197,32 @@ public class Ball : MonoBehaviour
     bool CheckMoving()
     {
         bool ret = false; //移動中のブロックに行き着いたか
-        float flot = 0f;
+        float overshoot = 0f;
         if (this.transform.position.x <= X)
         {
             X--;
             ret = true;
-            // flot is how far past the border the ball went. Example: with X=4 and x=3.97, X
-            // becomes 3 and flot is 0.03. If both axes cross, the z value wins.
-            flot = X + 1 - transform.position.x;
+            // overshoot is how far past the border the ball went. Example: with X=4 and x=3.97, X
+            // becomes 3 and overshoot is 0.03. If both axes cross, the z value wins.
+            overshoot = X + 1 - transform.position.x;
         }
         else if (this.transform.position.x >= X + 1)
         {
             X++;
             ret = true;
-            flot = transform.position.x - X;
+            overshoot = transform.position.x - X;
         }
         if (this.transform.position.z <= Y)
         {
             Y--;
             ret = true;
-            flot = Y + 1 - transform.position.z;
+            overshoot = Y + 1 - transform.position.z;
         }
         else if (this.transform.position.z >= Y + 1)
         {
             Y++;
             ret = true;
-            flot = transform.position.z - Y;
+            overshoot = transform.position.z - Y;
         }
 
         //パーツ変更
@@ -319,7 +319,7 @@ public class Ball : MonoBehaviour
                     // No part was found, so no overshoot carries over. Ground level rolls
                     // straight; a tunnel entrance switches to MoveTunnel; a board edge reverses
                     // direction; otherwise the ball falls.
-                    flot = 0;
+                    overshoot = 0;
                     if (H == 0)
                     {
                         _MovingBehavior = MoveStraight;
@@ -376,7 +376,7 @@ public class Ball : MonoBehaviour
                 }
             }
             // Trans carries into the new cell the distance already travelled past the border.
-            Trans = flot;
+            Trans = overshoot;
         }
 
         //カーブ中の動作
@@ -388,7 +388,7 @@ public class Ball : MonoBehaviour
             int _X = X;
             int _Y = Y;
             int _H = NextH;
-            bool isC = false;
+            bool checkNeighbour = false;
             //位置取得
             switch (Dir)
             {
@@ -396,33 +396,33 @@ public class Ball : MonoBehaviour
                     if (this.transform.position.z <= Y + Radius)
                     {
                         _Y--;
-                        isC = true;
+                        checkNeighbour = true;
                     }
                     break;
                 case Define.Direction.Up:
                     if (this.transform.position.z >= (Y + 1f) - Radius)
                     {
                         _Y++;
-                        isC = true;
+                        checkNeighbour = true;
                     }
                     break;
                 case Define.Direction.Right:
                     if (this.transform.position.x >= (X + 1f) - Radius)
                     {
                         _X++;
-                        isC = true;
+                        checkNeighbour = true;
                     }
                     break;
                 case Define.Direction.Left:
                     if (this.transform.position.x <= X + Radius)
                     {
                         _X--;
-                        isC = true;
+                        checkNeighbour = true;
                     }
                     break;
             }
 
-            if (isC)
+            if (checkNeighbour)
             {
                 //Upperエレベーターは移動しない
                 GameManager.SetData parts = GameManager.Instance.GetParts(X, Y, NextH);
@@ -433,13 +433,13 @@ public class Ball : MonoBehaviour
                     PartsElevator elv = parts.Object.GetComponent<PartsElevator>();
                     if (elv != null && elv.Type == PartsElevator.SetType.Upper)
                     {
-                        isC = false;
+                        checkNeighbour = false;
                     }
                 }
             }
 
             //物理壁チェック
-            if (isC)
+            if (checkNeighbour)
             {
                 GameManager.SetData parts = GameManager.Instance.GetParts(_X, _Y, _H);
                 if (parts != null && parts.Object != null)

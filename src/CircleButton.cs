@@ -64,18 +64,17 @@ public class CircleButton : Button, ICanvasRaycastFilter
 
         void Update()
         {
-                bool ignore = interactable;
-                ignore = Singleton<GameManager>.Instance.IsEnableButton;
+                bool enable = Singleton<GameManager>.Instance.IsEnableButton;
                 //チュートリアル
                 if (Singleton<TutorialManager>.Instance.IsTutorial)
                 {
-                        ignore = Singleton<TutorialManager>.Instance.IsActiveButton(_Button);
+                        enable = Singleton<TutorialManager>.Instance.IsActiveButton(_Button);
                 }
 
 
-                if (ignore != interactable && !_IsBonus)
+                if (enable != interactable && !_IsBonus)
                 {
-                        interactable = ignore;
+                        interactable = enable;
                 }
         }
 }

@@ -63,10 +63,10 @@ public class Clear : MonoBehaviour
                 Gauge.value = per;
                 Percent.text = ((int)(per * 100)).ToString() + " %";
 
-                float temp = _Timer % SEC_BLINK;
-                int num = (int)(temp * 4);
+                float blinkTime = _Timer % SEC_BLINK;
+                int dots = (int)(blinkTime * 4);
                 TextWaiting.text = Define.TEXT_NOW_LOADING;
-                for (int i = 0; i < num; ++i)
+                for (int i = 0; i < dots; ++i)
                 {
                         TextWaiting.text += ".";
                 }

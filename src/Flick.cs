@@ -160,21 +160,20 @@ public class Flick : MonoBehaviour
     /// <returns>true:範囲内,false:範囲外.</returns>
     private bool CheckFlickDeg(int ruleDeg, int degRange, int deg)
     { 
-		// maxDeg holds the lower end, ruleDeg - degRange, and minDeg the upper end; angles
-		// strictly between them pass.
-		int maxDeg = ruleDeg - degRange;
-		int minDeg = ruleDeg + degRange;
+		// Angles strictly between minDeg and maxDeg pass.
+		int minDeg = ruleDeg - degRange;
+		int maxDeg = ruleDeg + degRange;
 
-		if (maxDeg < deg && deg < minDeg) // true判定
+		if (minDeg < deg && deg < maxDeg) // true判定
         {
             return true;
         }
 		// A second try with the window moved up by 360 covers the wrap at the top. For ruleDeg 0
 		// and range 45, the first window (-45, 45) takes 1 to 44 and this one (315, 405) takes 316
 		// to 360; exactly 45 or 315 matches neither.
-		maxDeg += 360;
 		minDeg += 360;
-		return maxDeg < deg && deg < minDeg;
+		maxDeg += 360;
+		return minDeg < deg && deg < maxDeg;
     }
     /// <summary>
     /// 引数の座標を元に角度を求める.

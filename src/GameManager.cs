@@ -1018,14 +1018,14 @@ public class GameManager : Singleton<GameManager>
         }
 
         if( _OpenedGoal == false ) {
-            bool open = false;
+            bool closed = false;
             foreach( var tunnel3 in _Tunnel ) {
                 if( tunnel3.Flag == false ) {
-                    open = true;
+                    closed = true;
                     break;
                 }
             }
-            if( open == false ) {
+            if( closed == false ) {
                 _GoalAnimation.Play();
                 _OpenedGoal = true;
             

@@ -171,7 +171,7 @@ public class PartsSwitchBlock : PartsBase
     private void ExecMove()
     {
         float move = _DownSpeed * Time.deltaTime;
-        bool flag = false;
+        bool steppedDown = false;
         transform.Translate(0, move, 0);
         bool end = false;
         if (transform.position.y < SetData.h * 0.5f)
@@ -190,7 +190,7 @@ public class PartsSwitchBlock : PartsBase
                 }
                 else
                 {
-                    flag = true;
+                    steppedDown = true;
                 }
             }
             else
@@ -206,7 +206,7 @@ public class PartsSwitchBlock : PartsBase
                 }
                 else
                 {
-                    flag = true;
+                    steppedDown = true;
                 }
             }
         }
@@ -214,7 +214,7 @@ public class PartsSwitchBlock : PartsBase
         {
             if (data.Data.IsDummy == true)
             {
-                if (flag == true)
+                if (steppedDown == true)
                 {
                     data.Data.h -= 1;
                 }
