@@ -452,7 +452,7 @@ public class Ball : MonoBehaviour
                         if(ins.IsWall(this))
                         {
                             Dir = Define.ReverseDirection(Dir);
-                            if (_MovingBehavior == (System.Action<Ball>)MoveStart)
+                            if (_MovingBehavior == MoveStart)
                                 _MovingBehavior = MoveStraight;
                             ret = true;
                         }

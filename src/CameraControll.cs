@@ -97,7 +97,7 @@ public class CameraControll : MonoBehaviour
     public void OnDrag()
     {
         if (IsTutorial()) return;
-        Vector2 now = (Vector2)Input.mousePosition;
+        Vector2 now = Input.mousePosition;
         // Measured from the drag's start point, not the last frame, so the rotation is absolute
         // relative to the saved start angles.
         Vector2 offset = _OldMousePos - now;

@@ -20,7 +20,7 @@ public class CircleButton : Button, ICanvasRaycastFilter
                                 RectTransform r = trans.GetComponent<RectTransform>();
                                 if (r != null)
                                 {
-                                        _Radius *= (float)Screen.width / Define.BASE_SCREEN_WIDTH;
+                                        _Radius *= Screen.width / Define.BASE_SCREEN_WIDTH;
                                 }
                         }
                 }

@@ -133,7 +133,7 @@ public class ClearAsset : ScriptableObject
                 // 生成する
                 GameObject Parts = MonoBehaviour.Instantiate( PartsPrefab, 
                                                               new Vector3( Data.x, Data.h * 0.5f, Data.y ),
-                                                              Quaternion.identity ) as GameObject;
+                                                              Quaternion.identity );
                 // GameObject.Find runs once for every piece and needs an active object named
                 // parts_fixed. The piece is parented there even when it has no PartsBase.
                 if ( Parts != null )

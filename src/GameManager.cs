@@ -916,10 +916,7 @@ public class GameManager : Singleton<GameManager>
         var data = Singleton<GameManager>.Instance._Object.Where((q) => { return q.x == x && q.y == y && q.h == h; });
         if( data != null && data.Count() > 0 )
         {
-            var dataParts = data.First();
-            {
-                return dataParts.Parts;
-            }
+            return data.First().Parts;
         }
         return Define.Parts.None;
     }
@@ -928,10 +925,7 @@ public class GameManager : Singleton<GameManager>
         var data = Singleton<GameManager>.Instance._Object.Where((q) => { return q.x == x && q.y == y && q.h == h; });
         if( data != null && data.Count() > 0 )
         {
-            var dataParts = data.First();
-            {
-                return dataParts;
-            }
+            return data.First();
         }
         return null;
     }

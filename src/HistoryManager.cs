@@ -386,7 +386,7 @@ public class HistoryManager : Singleton<HistoryManager>
         {
             GameObject obj = GameObject.Instantiate(prefab_obj
                                                    , new Vector3(data.x, data.h * 0.5f, data.y)
-                                                   , Quaternion.identity) as GameObject;
+                                                   , Quaternion.identity);
 
             if (obj != null)
             {
@@ -407,7 +407,7 @@ public class HistoryManager : Singleton<HistoryManager>
                     // 方向をセット
                     p.SetDirection(data.dir);
 
-                    var mesh = ((Component)p).gameObject.transform.Find("mesh");
+                    var mesh = p.gameObject.transform.Find("mesh");
 
                     if (mesh != null)
                     {
