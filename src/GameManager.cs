@@ -149,7 +149,7 @@ public class GameManager : Singleton<GameManager>
         {
             IsBonusStage = true;
         }
-        StageColor = (Define.StageColor)((StageNo - 1) % 8);
+        StageColor = (Define.StageColor)((StageNo - 1) % (int)Define.StageColor.Max);
         // 初期化
         Reset();
     }

@@ -412,7 +412,7 @@ public class HistoryManager : Singleton<HistoryManager>
                     if (mesh != null)
                     {
                         // 当たり判定用Meshは別レイヤーを設定
-                        mesh.gameObject.layer = 9;
+                        mesh.gameObject.layer = (int)Define.Layer.Put;
                     }
                 }
 

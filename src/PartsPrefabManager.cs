@@ -3,7 +3,7 @@ using UnityEngine;
 public class PartsPrefabManager : Singleton<PartsPrefabManager>
 {
     // Prefabの配列
-    GameObject[] _Prefab = new GameObject[12];
+    GameObject[] _Prefab = new GameObject[(int)Define.Parts.Max];
     GameObject[] _PrefabEx = new GameObject[1];
 
     //===========================================================

@@ -46,22 +46,22 @@ public class TutorialGimmick : MonoBehaviour {
     void OnEnable() {
         string[] paths = null;
         switch (_Type) {
-        case 0:
+        case (int)Define.GimmickTutorial.Arrow:
             paths = Define.TEXTURE_TUTORIAL_ARROW;
             break;
-        case 1:
+        case (int)Define.GimmickTutorial.Bridge:
             paths = Define.TEXTURE_TUTORIAL_BRIDGE;
             break;
-        case 2:
+        case (int)Define.GimmickTutorial.Elevator:
             paths = Define.TEXTURE_TUTORIAL_ELEVATOR;
             break;
-        case 3:
+        case (int)Define.GimmickTutorial.Conveyor:
             paths = Define.TEXTURE_TUTORIAL_CONVEYOR;
             break;
-        case 4:
+        case (int)Define.GimmickTutorial.Switch:
             paths = Define.TEXTURE_TUTORIAL_SWITCH;
             break;
-        case 5:
+        case (int)Define.GimmickTutorial.LightBlock:
             paths = Define.TEXTURE_TUTORIAL_LIGHT_BLOCK;
             break;
         }
