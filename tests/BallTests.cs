@@ -1,9 +1,9 @@
 /*
- * The stage and the ball through the start: the stage built from its data (job 4), the clear by the
- * start button (job 8), failure and restart (job 9), reset / previous / next / back (job 10, issue 10),
- * and the ball's rules (issue 9): reversal, a fall's landing level, elevators, the conveyor, the
- * tunnel's exit, the switch, PartsBridge's footing. Stages are shipped ones or an entry rewritten from
- * JSON before the scene loads; parts are placed by ClearAsset.Load from the stage's ClearData entry.
+ * The stage and the ball through the start: the stage built from its data, the clear by the start
+ * button, failure and restart, reset / previous / next / back, and the ball's rules: reversal, a fall's
+ * landing level, elevators, the conveyor, the tunnel's exit, the switch, PartsBridge's footing. Stages
+ * are shipped ones or an entry rewritten from JSON before the scene loads; parts are placed by
+ * ClearAsset.Load from the stage's ClearData entry.
  */
 using System;
 using System.Collections.Generic;
@@ -185,7 +185,7 @@ public class BallTests
     public void HeaderAndFooterChangeTheStage()
     {
         Play(3);
-        // previous from 3 plays 2, from 1 plays 100; next from 100 plays 1 (issue 10)
+        // previous from 3 plays 2, from 1 plays 100; next from 100 plays 1
         foreach (var (button, stage) in new[] { ("prev", 2), ("prev", 1), ("prev", 100), ("next", 1) })
         {
             GameRun.Input("click HUD/header/" + button + "\nwait 3");
@@ -306,7 +306,7 @@ public class BallTests
         Assert.Equal(-2, block.SetData.h);
     }
 
-    [Fact] // issue 14
+    [Fact]
     public void BallTurnedBackAtItsStartStopsAndBreaks()
     {
         Play(36);
@@ -317,7 +317,7 @@ public class BallTests
         Assert.Equal(1, Count("[analytics] RetryStage 36"));
     }
 
-    [Fact] // issue 13
+    [Fact]
     public void SwitchGoalStillLowersAfterAFailedRun()
     {
         var game = Play(56);

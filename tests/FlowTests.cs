@@ -45,7 +45,7 @@ public class FlowTests
         return mark;
     }
 
-    // Job 1: Init fades its splash in, sets up services and texts, then loads the recorded stage.
+    // Init fades its splash in, sets up services and texts, then loads the recorded stage.
     [Fact]
     public void InitStartsServicesAndLoadsRecordedStage()
     {
@@ -75,7 +75,7 @@ public class FlowTests
         }
     }
 
-    // Job 2: Title plays BGM and fades in; presses during a fade do nothing; Start opens the recorded stage.
+    // Title plays BGM and fades in; presses during a fade do nothing; Start opens the recorded stage.
     [Fact]
     public void TitleStartsRecordedStage()
     {
@@ -97,7 +97,7 @@ public class FlowTests
         Assert.Equal(7, GameManager.Instance.StageNo);
     }
 
-    // Job 3: the stage panels, the pages, the extra menu, back to Title, and a released stage opens Game.
+    // The stage panels, the pages, the extra menu, back to Title, and a released stage opens Game.
     [Fact]
     public void StageSelectShowsPagesAndOpensStage()
     {
@@ -171,7 +171,7 @@ public class FlowTests
         pageNum.SetValue(null, 0);
     }
 
-    // Job 16: the BGM toggle is saved and sets the music's volume, also at the next start.
+    // The BGM toggle is saved and sets the music's volume, also at the next start.
     [Fact]
     public void BgmSettingIsSavedAndKept()
     {
@@ -196,7 +196,7 @@ public class FlowTests
         Assert.True(SaveManager.Instance.Config.IsBgm);
     }
 
-    // Job 18: each debug preset rebuilds the save data from scratch and reloads the scene.
+    // Each debug preset rebuilds the save data from scratch and reloads the scene.
     [Fact]
     public void DebugPresetsRebuildSaveAndReload()
     {
@@ -222,7 +222,7 @@ public class FlowTests
         }
     }
 
-    // Job 19: the FPS counter counts the frames of each half second and shows them on the screen.
+    // The FPS counter counts the frames of each half second and shows them on the screen.
     [Fact]
     public void FpsCounts()
     {
@@ -231,7 +231,7 @@ public class FlowTests
         Assert.Contains("gui \"fps:30.00\"", GameRun.Output);
     }
 
-    // Job 21: the main object survives the loads and a second one destroys itself; the logo turns.
+    // The main object survives the loads and a second one destroys itself; the logo turns.
     [Fact]
     public void MainPersistsAndLogoTurns()
     {
@@ -252,7 +252,7 @@ public class FlowTests
         Assert.Equal(340f, GameObject.Find("Title/logo").transform.localEulerAngles.z, 1);
     }
 
-    // Job 22: each [Button] field's method exists and, called as the editor calls it, does its work.
+    // Each [Button] field's method exists and, called as the editor calls it, does its work.
     [Fact]
     public void InspectorButtonsRunTheirMethods()
     {

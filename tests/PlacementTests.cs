@@ -1,7 +1,7 @@
 /*
- * Placing parts by hand (jobs 5, 6, 7, 15 and the rules of issues 6 and 9): pick a part in the parts
- * panel, tap a candidate cell, turn, decide, cancel, move, delete, trash mode, undo and redo, the
- * candidate cells of each kind, the history's steps, the flick's angle windows and the camera's limits.
+ * Placing parts by hand and the rules they rest on: pick a part in the parts panel, tap a candidate
+ * cell, turn, decide, cancel, move, delete, trash mode, undo and redo, the candidate cells of each kind,
+ * the history's steps, the flick's angle windows and the camera's limits.
  */
 using System.Linq;
 using UnityEngine;
@@ -51,7 +51,7 @@ public class PlacementTests
 
     static float Angle(float a) => ((a % 360f) + 540f) % 360f - 180f;   // -180..180
 
-    [Fact] // job 5
+    [Fact]
     public void PickTapTurnDecideCancel()
     {
         var game = Boot(46);
@@ -90,7 +90,7 @@ public class PlacementTests
         Assert.False(GameRun.Output.Contains("[error]"), GameRun.Output);
     }
 
-    [Fact] // issue 6: where each kind may go
+    [Fact] // where each kind may go
     public void CandidateCells()
     {
         var game = Boot(36);     // goal (2,2) at h 2, stage block at (3,2)
@@ -141,7 +141,7 @@ public class PlacementTests
         Assert.False(GameRun.Output.Contains("[error]"), GameRun.Output);
     }
 
-    [Fact] // job 6
+    [Fact]
     public void MoveDeleteAndTrash()
     {
         Boot(36);
@@ -179,7 +179,7 @@ public class PlacementTests
         Assert.False(GameRun.Output.Contains("[error]"), GameRun.Output);
     }
 
-    [Fact] // job 6, PartsBridge's footing
+    [Fact] // PartsBridge's footing
     public void BridgeWithoutFootingGoes()
     {
         Boot(11);
@@ -197,7 +197,7 @@ public class PlacementTests
         Assert.Equal(1, Count(HalfBlock));
     }
 
-    [Fact] // job 7
+    [Fact]
     public void UndoRedo()
     {
         var game = Boot(46);
@@ -212,7 +212,7 @@ public class PlacementTests
         Assert.Equal(0, Count(Dash));
     }
 
-    [Fact] // issue 17: a cancelled new part is a step of its own
+    [Fact] // a cancelled new part is a step of its own
     public void UndoAfterACancelledPartTakesBackOnlyTheNextOne()
     {
         Boot(2);
@@ -227,7 +227,7 @@ public class PlacementTests
         Assert.Equal((1, 1), (Count(HalfSlope), Count(HalfBlock)));
     }
 
-    [Fact] // issue 9: HistoryManager
+    [Fact] // HistoryManager
     public void HistorySteps()
     {
         Boot(46);
@@ -257,7 +257,7 @@ public class PlacementTests
         Assert.Equal(Dash, At(5, 2, 0));
     }
 
-    [Fact] // issue 9: Flick's angle windows
+    [Fact] // Flick's angle windows
     public void FlickWindows()
     {
         var game = Boot(46);
@@ -280,7 +280,7 @@ public class PlacementTests
         Swipe("100 300 40 240", Define.Direction.Right);   // held longer than the flick time
     }
 
-    [Fact] // job 15, CameraControll's limits
+    [Fact] // CameraControll's limits
     public void CameraDragLimitsAndReset()
     {
         var game = Boot(46);

@@ -1,5 +1,5 @@
 /*
- * Save data (job 17) and SaveManager's rules: the first run creates the file, what is saved comes back
+ * Save data and SaveManager's rules: the first run creates the file, what is saved comes back
  * at the next run, an old version's file is migrated with a backup, and ClearStage's releases.
  */
 using System.IO;

@@ -1,7 +1,7 @@
 /*
  * Tutorials and the Game scene's popups, pressed as a person presses them: the tutorials of stages 1
- * and 2 played through (job 13) and their gating (a press outside the current step does nothing), the
- * gimmick tutorial (14), the hint (11), the screenshot and its shares (12), the review dialog (20).
+ * and 2 played through and their gating (a press outside the current step does nothing), the gimmick
+ * tutorial, the hint, the screenshot and its shares, the review dialog.
  */
 using System;
 using System.Collections.Generic;
@@ -250,7 +250,7 @@ public class TutorialTests
         Assert.DoesNotContain("[error]", GameRun.Output);
     }
 
-    [Fact] // issue 15
+    [Fact]
     public void LineAndInstagramShareACopyAndTheSaveStillWorks()
     {
         Open(2);
