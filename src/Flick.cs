@@ -133,12 +133,12 @@ public class Flick : MonoBehaviour
     /// <summary>
     /// フリック判定.
     /// </summary>
-    /// <param name="deltaTime">該当時間.</param>
+    /// <param name="touchTime">該当時間.</param>
     /// <param name="distance">座標同士の距離.</param>
-    private bool IsFlick(float deltaTime, float distance)
+    private bool IsFlick(float touchTime, float distance)
     {
         // フリックに必要な時間以下または指定上の場合
-        if (FlickTime < deltaTime)
+        if (FlickTime < touchTime)
         {
             return false; // 判定終了
         }
